@@ -1,0 +1,42 @@
+namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
+{
+    using Microsoft.AspNetCore.Components;
+    using MudBlazor;
+    using System.Threading.Tasks;
+    using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Dashboard;
+    using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Models.Dashboards;
+    using GARLELIO.FloatingLicenseServer.Domain.Entities.Catalog;
+
+    public partial class Dashboard
+    {
+        [Inject] private IDashboardManager _dashboardManager { get; set; }
+
+        /// <summary>
+        /// Starts as an empty object so the markup can render before the first fetch completes.
+        /// </summary>
+        private DashboardDataResponse _dataResponse = new DashboardDataResponse();
+        private bool DataLoading;
+
+        /// <summary>
+        /// Runs whenever parameters are set, not just once, so the data is fetched again each time.
+        /// </summary>
+        protected override async Task OnParametersSetAsync()
+        {
+            DataLoading = true;
+            var response = await _dashboardManager.GetDataAsync();
+            if (response.Succeeded)
+            {
+                // On failure the previous data is left in place.
+                _dataResponse = response.Data;
+            }
+            else
+            {
+                foreach (var message in response.Messages)
+                {
+                    _snackBar.Add(message, Severity.Error);
+                }
+            }
+            DataLoading = false;
+        }
+    }
+}
