@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using GARLELIO.FloatingLicenseServer.Application.Interfaces.Services;
 using GARLELIO.FloatingLicenseServer.Application.Requests.Catalog;
 using GARLELIO.FloatingLicenseServer.Domain.Entities;
 using GARLELIO.FloatingLicenseServer.Infrastructure.Contexts;
@@ -13,11 +12,6 @@ namespace GARLELIO.FloatingLicenseServer.Tests.Infrastructure
 {
     public class ClientRepositoryTests : IDisposable
     {
-        private class TestClock : ICurrentDateTimeProvider
-        {
-            public DateTimeOffset Now { get; set; }
-        }
-
         private static readonly DateTimeOffset Noon = new DateTimeOffset(2026, 1, 1, 12, 0, 0, TimeSpan.Zero);
         private readonly SqliteConnection _connection = new SqliteConnection("DataSource=:memory:");
         private readonly FloatingLicenseServerContext _context;
