@@ -43,7 +43,10 @@ namespace GARLELIO.FloatingLicenseServer.Tests.Server
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
-            Directory.Delete(Folder, true);
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
         }
     }
 }
