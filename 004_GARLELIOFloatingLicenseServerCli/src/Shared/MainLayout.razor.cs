@@ -75,7 +75,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Shared
         private async Task DarkMode()
         {
             var isDarkMode = await _clientPreferenceManager.ToggleDarkModeAsync();
-            _currentTheme = (isDarkMode) ? GarlelioTheme.DefaultTheme : GarlelioTheme.DarkTheme;
+            _currentTheme = (isDarkMode) ? GarlelioTheme.DarkTheme : GarlelioTheme.DefaultTheme;
         }
 
         /// <summary>
@@ -100,6 +100,9 @@ namespace GARLELIO.FloatingLicenseServer.Client.Shared
                 providerContent.OpenComponent<MudSnackbarProvider>(7);
                 providerContent.CloseComponent();
                 providerContent.AddMarkupContent(8, "\r\n    ");
+                providerContent.OpenComponent<MudPopoverProvider>(29);
+                providerContent.CloseComponent();
+                providerContent.AddMarkupContent(30, "\r\n    ");
                 // AuthorizeView needs the cascading authentication state from an ancestor. It
                 // renders only one branch at a time, and Body appears in both, so the routed page
                 // always renders inside whichever frame matches the user.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -70,13 +71,11 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
         /// Called by MudTable whenever it needs data: first display, paging, sorting and explicit
         /// reloads.
         /// </summary>
-        private async Task<TableData<ClientUser>> ServerReload(TableState state)
+        private async Task<TableData<ClientUser>> ServerReload(TableState state, CancellationToken cancellationToken)
         {
-            // Any non-blank search forces page 0, so each reload while a search term is set,
-            // including paging and sorting, returns to the first page; the term itself is only
-            // applied when OnSearch or the table triggers a reload.
-            if (!string.IsNullOrWhiteSpace(_searchString))
-                state.Page = 0;
+            // The page is the one the table asks for, so paging through search results works;
+            // only OnSearch goes back to the first page. The term itself is only applied when
+            // OnSearch or the table triggers a reload.
             await LoadData(state.Page, state.PageSize, state);
             // Before the first successful load _pagedData is null and _totalItems is zero, which
             // is what the table receives if that load fails.
@@ -120,10 +119,12 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
             }
         }
 
-        private void OnSearch()
+        private async Task OnSearch()
         {
-            // Reload is driven by the table, which calls ServerReload with its current TableState.
-            _table.ReloadServerData();
+            // A new search starts on the first page. Reload is driven by the table, which calls
+            // ServerReload with its current TableState.
+            _table.NavigateTo(0);
+            await _table.ReloadServerData();
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -146,7 +147,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
             }
             builder.OpenComponent<MudTable<ClientUser>>(6);
             builder.AddAttribute(7, "Elevation", 25);
-            builder.AddAttribute(8, "ServerData", new Func<TableState, Task<TableData<ClientUser>>>(ServerReload));
+            builder.AddAttribute(8, "ServerData", new Func<TableState, CancellationToken, Task<TableData<ClientUser>>>(ServerReload));
             builder.AddAttribute(9, "Hover", true);
             builder.AddAttribute(10, "ToolBarContent", (RenderFragment)RenderToolBar);
             builder.AddAttribute(11, "HeaderContent", (RenderFragment)RenderHeader);
@@ -182,7 +183,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
             builder.AddAttribute(9, "TextChanged", EventCallback.Factory.Create<string>(this, value => _searchString = value));
             builder.CloseComponent();
             builder.OpenComponent<MudButton>(10);
-            builder.AddAttribute(11, "DisableElevation", true);
+            builder.AddAttribute(11, "DropShadow", false);
             builder.AddAttribute(12, "Variant", Variant.Filled);
             builder.AddAttribute(13, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnSearch));
             builder.AddAttribute(14, "StartIcon", Icons.Material.Filled.Search);

@@ -5,7 +5,6 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
     using System.Threading.Tasks;
     using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Dashboard;
     using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Models.Dashboards;
-    using GARLELIO.FloatingLicenseServer.Domain.Entities.Catalog;
 
     public partial class Dashboard
     {
@@ -14,7 +13,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
         /// <summary>
         /// Starts as an empty object so the markup can render before the first fetch completes.
         /// </summary>
-        private DashboardDataResponse _dataResponse = new DashboardDataResponse();
+        private DashboardDataResponse State = new DashboardDataResponse();
         private bool DataLoading;
 
         /// <summary>
@@ -27,7 +26,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
             if (response.Succeeded)
             {
                 // On failure the previous data is left in place.
-                _dataResponse = response.Data;
+                State = response.Data;
             }
             else
             {
@@ -37,6 +36,20 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
                 }
             }
             DataLoading = false;
+        }
+
+        /// <summary>
+        /// The Restart Server button: the server reads its licence file again, its messages show
+        /// as snackbars, then the data is fetched anew.
+        /// </summary>
+        private async Task RestartService()
+        {
+            var response = await _dashboardManager.ImportLicenseAsync();
+            foreach (var message in response.Messages)
+            {
+                _snackBar.Add(message, response.Succeeded ? Severity.Success : Severity.Error);
+            }
+            await OnParametersSetAsync();
         }
     }
 }

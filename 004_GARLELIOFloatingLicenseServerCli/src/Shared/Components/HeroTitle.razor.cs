@@ -2,7 +2,6 @@ using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Authentication;
 using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Identity.Authentication;
 using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Interceptors;
 using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Preferences;
-using BlazorDownloadFile;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
