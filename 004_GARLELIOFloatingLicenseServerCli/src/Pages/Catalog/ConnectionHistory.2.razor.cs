@@ -76,7 +76,8 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
             // The page is the one the table asks for, so paging through search results works;
             // only OnSearch goes back to the first page. The term itself is only applied when
             // OnSearch or the table triggers a reload.
-            await LoadData(state.Page, state.PageSize, state);
+            // The table's page index starts at 0, the server's page numbers at 1.
+            await LoadData(state.Page + 1, state.PageSize, state);
             // Before the first successful load _pagedData is null and _totalItems is zero, which
             // is what the table receives if that load fails.
             return new TableData<ClientUser> {TotalItems = _totalItems, Items = _pagedData};
@@ -121,10 +122,16 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
 
         private async Task OnSearch()
         {
-            // A new search starts on the first page. Reload is driven by the table, which calls
-            // ServerReload with its current TableState.
-            _table.NavigateTo(0);
-            await _table.ReloadServerData();
+            // A new search starts on the first page: moving there reloads by itself. Reload is
+            // driven by the table, which calls ServerReload with its current TableState.
+            if (_table.CurrentPage > 0)
+            {
+                _table.NavigateTo(0);
+            }
+            else
+            {
+                await _table.ReloadServerData();
+            }
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
