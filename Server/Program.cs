@@ -17,6 +17,7 @@ namespace GARLELIO.FloatingLicenseServer.Server
     using GARLELIO.FloatingLicenseServer.Shared.Wrapper;
     using Microsoft.AspNetCore.Authentication.JwtBearer;
     using Microsoft.AspNetCore.Builder;
+    using Microsoft.AspNetCore.Hosting;
     using Microsoft.AspNetCore.Mvc;
     using Microsoft.EntityFrameworkCore;
     using Microsoft.Extensions.Configuration;
@@ -29,6 +30,8 @@ namespace GARLELIO.FloatingLicenseServer.Server
         public static void Main(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
+            // The admin front end's files come from the client project's build, in every environment.
+            builder.WebHost.UseStaticWebAssets();
             var services = builder.Services;
             var appConfiguration = builder.Configuration.GetSection(nameof(AppConfiguration)).Get<AppConfiguration>();
 
@@ -71,9 +74,12 @@ namespace GARLELIO.FloatingLicenseServer.Server
             }
             app.Services.GetRequiredService<ILicenseManagerService>().ImportLicense(app.Services.GetRequiredService<IOptions<AppConfiguration>>().Value.LicenseFileDirectory);
 
+            app.UseBlazorFrameworkFiles();
+            app.UseStaticFiles();
             app.UseAuthentication();
             app.UseAuthorization();
             app.MapControllers();
+            app.MapFallbackToFile("index.html");
 
             app.Run();
         }
