@@ -19,7 +19,7 @@ namespace GARLELIO.FloatingLicenseServer.Tests.Client
 {
     /// <summary>
     /// The client's real services over bUnit's JS interop (local storage kept in Storage) and a fake
-    /// server that records each request and answers Answer(request) as JSON.
+    /// server that records each request and answers Answer(request) as JSON, or the real server.
     /// </summary>
     public abstract class ClientTestContext : BunitContext, IAsyncLifetime
     {
@@ -27,7 +27,10 @@ namespace GARLELIO.FloatingLicenseServer.Tests.Client
         protected readonly List<HttpRequestMessage> Requests = new List<HttpRequestMessage>();
         protected Func<HttpRequestMessage, object> Answer = request => new { succeeded = true };
 
-        protected ClientTestContext()
+        /// <summary>
+        /// With a server handler the client calls that server instead of the fake.
+        /// </summary>
+        protected ClientTestContext(HttpMessageHandler server = null)
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
             JSInterop.AddInvocationHandler(new StorageReader(Storage));
@@ -35,7 +38,7 @@ namespace GARLELIO.FloatingLicenseServer.Tests.Client
             JSInterop.SetupVoid(i => i.Identifier == "localStorage.removeItem" && (Storage.Remove((string)i.Arguments[0]) || true)).SetVoidResult();
             // bUnit's placeholder would keep AddAuthorizationCore from adding the real service.
             Services.RemoveAll<IAuthorizationService>();
-            Services.AddClientServices(new Uri("http://localhost/"), new FakeServer(this));
+            Services.AddClientServices(new Uri("http://localhost/"), server ?? new FakeServer(this));
         }
 
         Task IAsyncLifetime.InitializeAsync()
