@@ -37,7 +37,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Authentication
         }
 
         /// <summary>
-        /// One claim per payload property, one per element for arrays; names are kept as sent.
+        /// One claim per payload property; names are kept as sent.
         /// </summary>
         public static IEnumerable<Claim> GetClaimsFromJwt(string jwt)
         {
@@ -47,17 +47,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Authentication
             var claims = new List<Claim>();
             foreach (var property in document.RootElement.EnumerateObject())
             {
-                if (property.Value.ValueKind == JsonValueKind.Array)
-                {
-                    foreach (var item in property.Value.EnumerateArray())
-                    {
-                        claims.Add(new Claim(property.Name, item.ToString()));
-                    }
-                }
-                else
-                {
-                    claims.Add(new Claim(property.Name, property.Value.ToString()));
-                }
+                claims.Add(new Claim(property.Name, property.Value.ToString()));
             }
             return claims;
         }

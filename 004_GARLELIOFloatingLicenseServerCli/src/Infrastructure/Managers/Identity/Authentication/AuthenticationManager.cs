@@ -62,7 +62,10 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Identity
             return await RefreshToken();
         }
 
-        public async Task<string> RefreshToken()
+        /// <summary>
+        /// Trades the stored token pair for a new one and stores it; throws when refused.
+        /// </summary>
+        private async Task<string> RefreshToken()
         {
             var request = new RefreshTokenRequest
             {

@@ -24,10 +24,5 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Identity
         /// signed out. Throws when the server refuses the refresh.
         /// </summary>
         Task<string> TryRefreshToken();
-
-        /// <summary>
-        /// Trades the stored token pair for a new one and stores it; throws when refused.
-        /// </summary>
-        Task<string> RefreshToken();
     }
 }
