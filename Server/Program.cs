@@ -1,9 +1,7 @@
 namespace GARLELIO.FloatingLicenseServer.Server
 {
-    using System;
     using System.IO;
     using System.Linq;
-    using System.Text;
     using GARLELIO.FloatingLicenseServer.Application.Configurations;
     using GARLELIO.FloatingLicenseServer.Application.Interfaces.Repositories;
     using GARLELIO.FloatingLicenseServer.Application.Interfaces.Services;
@@ -23,7 +21,6 @@ namespace GARLELIO.FloatingLicenseServer.Server
     using Microsoft.Extensions.Configuration;
     using Microsoft.Extensions.DependencyInjection;
     using Microsoft.Extensions.Options;
-    using Microsoft.IdentityModel.Tokens;
 
     public class Program
     {
@@ -49,17 +46,7 @@ namespace GARLELIO.FloatingLicenseServer.Server
             services.AddScoped<IClientUserService, ClientUserService>();
             services.AddHttpClient<IServerInformationService, ServerInformationService>();
 
-            services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(o =>
-            {
-                o.TokenValidationParameters = new TokenValidationParameters
-                {
-                    ValidateIssuerSigningKey = true,
-                    IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(appConfiguration.Secret)),
-                    ValidateIssuer = false,
-                    ValidateAudience = false,
-                    ClockSkew = TimeSpan.Zero
-                };
-            });
+            services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(o => o.TokenValidationParameters = TokenService.SigningParameters(appConfiguration.Secret));
             services.AddAuthorization();
             // A request that misses a required field gets a failed result that names the field.
             services.AddControllers().ConfigureApiBehaviorOptions(o => o.InvalidModelStateResponseFactory = context =>
