@@ -62,7 +62,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Shared.Components
         {
             builder.OpenComponent<MudTablePager>(0);
             builder.AddAttribute(1, "RowsPerPageString", "Rows Per Page");
-            builder.AddAttribute(2, "InfoFormat", "Info Format");
+            builder.AddAttribute(2, "InfoFormat", "{first_item}-{last_item} of {all_items}");
             builder.CloseComponent();
         }
     }
