@@ -10,11 +10,11 @@ namespace GARLELIO.FloatingLicenseServer.Client
         {
             // Both extension calls register on the builder, so they must run before Build;
             // anything added to the builder after Build is ignored.
-            var client = WebAssemblyHostBuilder.CreateDefault(args)
-                                               .AddRootComponents()
-                                               .AddClientServices();
+            var builder = WebAssemblyHostBuilder.CreateDefault(args)
+                                                .AddRootComponents()
+                                                .AddClientServices();
 
-            await client.Build().RunAsync();
+            await builder.Build().RunAsync();
         }
     }
 }
