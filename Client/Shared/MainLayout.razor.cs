@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
-using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using GARLELIO.FloatingLicenseServer.Client.Infrastructure.Authentication;
@@ -132,7 +131,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Shared
                     layoutContent.AddAttribute(24, "ChildContent", (RenderFragment)(bodyContent =>
                     {
                         bodyContent.OpenComponent<MainBody>(25);
-                        bodyContent.AddAttribute(26, "OnDarkModeToggle", EventCallback.Factory.Create(this, new Func<Task>(DarkMode)));
+                        bodyContent.AddAttribute(26, "OnDarkModeToggle", EventCallback.Factory.Create(this, DarkMode));
                         bodyContent.AddAttribute(27, "ChildContent", (RenderFragment)(mainContent => mainContent.AddContent(28, Body)));
                         bodyContent.CloseComponent();
                     }));
