@@ -85,20 +85,20 @@ namespace GARLELIO.FloatingLicenseServer.Client.Pages.Catalog
 
         private async Task LoadData(int pageNumber, int pageSize, TableState state)
         {
-            string[] orderings = null;
+            string[] orderings;
             if (!string.IsNullOrEmpty(state.SortLabel))
             {
                 // Sort direction is appended by enum name, giving for example "LoginTime
                 // Descending"; with SortDirection.None only the bare label is sent.
                 orderings = state.SortDirection != SortDirection.None
                     ? new[] {$"{state.SortLabel} {state.SortDirection}"}
-                    : new[] {$"{state.SortLabel}"};
+                    : new[] {state.SortLabel};
             }
             else
             {
                 // With no sort label chosen the request orders by LoginTime descending, so the
                 // default view lists newest logins first.
-                orderings = new[] {$"{nameof(Domain.Entities.ClientUser.LoginTime)} {SortDirection.Descending}"};
+                orderings = new[] {$"{nameof(ClientUser.LoginTime)} {SortDirection.Descending}"};
             }
             var request = new GetAllConnectionHistoryRequest(pageNumber, pageSize, _searchString, orderings);
             var response = await DashboardManager.GetConnectionHistoriesAsync(request);
