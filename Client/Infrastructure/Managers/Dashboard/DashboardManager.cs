@@ -43,7 +43,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Managers.Dashboar
             var sessions = active.Data;
             return Result<DashboardDataResponse>.Success(new DashboardDataResponse
             {
-                _onlineServer = status.Data.IsLicensed,
+                OnlineServer = status.Data.IsLicensed,
                 MaxConcurrentLimit = seats,
                 CurrentConcurrentLimit = sessions.Count,
                 Clients = sessions.Select(session => new DashboardClientResponse

@@ -11,7 +11,7 @@ namespace GARLELIO.FloatingLicenseServer.Client.Infrastructure.Models.Dashboards
         /// <summary>
         /// True while the server holds a valid licence.
         /// </summary>
-        public bool _onlineServer { get; set; }
+        public bool OnlineServer { get; set; }
 
         public int MaxConcurrentLimit { get; set; }
 
